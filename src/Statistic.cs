@@ -50,7 +50,7 @@ namespace GalriRa
                 lock (this)
                 {
                     _size = value;
-                    while (_list.Count > 0 && !(_list.Count < _size))
+                    while (_list.Count > 0 && _list.Count > _size)
                     {
                         _list.RemoveAt(0);
                     }

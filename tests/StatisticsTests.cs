@@ -90,5 +90,17 @@ namespace GalriRa.Tests
             Assert.Equal(0, stat.FillSize);
             Assert.Empty(stat.GetAverage());
         }
+
+        [Fact]
+        public void ShrinkingMaxSizeKeepsNewestFrames()
+        {
+            Statistics stat = RingBuffered(5, 1, 2, 3, 4, 5);
+            stat.MaxSize = 5;
+            Assert.Equal(5, stat.FillSize);
+
+            stat.MaxSize = 3;
+            Assert.Equal(3, stat.FillSize);
+            Assert.Equal(new List<double> { 4 }, stat.GetAverage());
+        }
     }
 }
