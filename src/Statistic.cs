@@ -47,7 +47,7 @@ namespace GalriRa
 
             set
             {
-                lock (this)
+                lock (_list)
                 {
                     _size = value;
                     while (_list.Count > 0 && _list.Count > _size)
@@ -114,7 +114,7 @@ namespace GalriRa
         {
             lock (_list)
             {
-                _list = new List<ListElement>();
+                _list.Clear();
             }
 
         }
