@@ -136,13 +136,13 @@ namespace GalriRa
         {
             lock (_list)
             {
-                while (_list.Count > 0 && !(_list.Count < _size))
+                while (_list.Count > 0 && _list.Count >= _size)
                 {
                     _list.RemoveAt(0);
                 }
 
                 // only add the elements to the stack if "data" holds no more than xres*yres elements
-                if (!(xres * yres < data.Count))
+                if (xres * yres >= data.Count)
                 {
                     _list.Add(new ListElement(data, xres, yres, timestamp));
                 }
@@ -213,7 +213,7 @@ namespace GalriRa
                         // check if all list entries have the same size. return empty list if this is not the case.
                         foreach (ListElement item in _list)
                         {
-                            if (!(item.List.Count == length))
+                            if (item.List.Count != length)
                             {
                                 return ret_val;
                             }
@@ -238,7 +238,7 @@ namespace GalriRa
                         // check if all list entries are at least as large as the ROI. return empty list if this is not the case.
                         foreach (ListElement item in _list)
                         {
-                            if (item. Xres < _xResRoi || item.Yres < _yResRoi)
+                            if (item.Xres < _xResRoi || item.Yres < _yResRoi)
                             {
                                 return ret_val;
                             }
@@ -293,7 +293,7 @@ namespace GalriRa
                         // check if all list entries have the same size. return empty list if this is not the case.
                         foreach (ListElement item in _list)
                         {
-                            if (!(item.List.Count == length))
+                            if (item.List.Count != length)
                             {
                                 return ret_val;
                             }
