@@ -232,7 +232,7 @@ namespace GalriRa
 
                         }
                     }
-                    // calculate the statistic only for a subframe, which is given by thw _xResRoi and _yResRoi values. 
+                    // calculate the statistic only for a subframe, which is given by the _xResRoi and _yResRoi values. 
                     else
                     {
                         // check if all list entries are at least as large as the ROI. return empty list if this is not the case.
@@ -313,7 +313,7 @@ namespace GalriRa
 
                         }
                     }
-                    // calculate the statistic only for a subframe, which is given by thw _xResRoi and _yResRoi values. 
+                    // calculate the statistic only for a subframe, which is given by the _xResRoi and _yResRoi values. 
                     else
                     {
                         // check if all list entries are at least as large as the ROI. return empty list if this is not the case.
